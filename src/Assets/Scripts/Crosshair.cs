@@ -1,0 +1,53 @@
+using UnityEngine;
+
+public class Crosshair : MonoBehaviour {
+
+	public float factor;
+	public float cooldown;
+
+	RectTransform[] lines = new RectTransform[4];
+
+	// Use this for initialization
+	void Start () {
+		lines[0] = GameObject.Find("L0").transform.GetComponent<RectTransform>();
+		lines[1] = GameObject.Find("L1").transform.GetComponent<RectTransform>();
+		lines[2] = GameObject.Find("L2").transform.GetComponent<RectTransform>();
+		lines[3] = GameObject.Find("L3").transform.GetComponent<RectTransform>();
+	}
+
+	public void set(float num){
+		if(num > factor){
+			factor = num;
+			cooldown = 0.1f;
+			lines[0].localPosition = new Vector3(0, 16+factor, 0);
+			lines[1].localPosition = new Vector3(16+factor, 0, 0);
+			lines[2].localPosition = new Vector3(0, -16-factor, 0);
+			lines[3].localPosition = new Vector3(-16-factor, 0, 0);
+		}
+	}
+
+	public void add(float num){
+		if(factor + num < 80){
+			factor += num;
+			cooldown = 0.1f;
+			lines[0].localPosition = new Vector3(0, 16+factor, 0);
+			lines[1].localPosition = new Vector3(16+factor, 0, 0);
+			lines[2].localPosition = new Vector3(0, -16-factor, 0);
+			lines[3].localPosition = new Vector3(-16-factor, 0, 0);
+		}
+	}
+
+	// Update is called once per frame
+	void Update () {
+		if(cooldown > 0){
+			cooldown -= Time.deltaTime;
+		}
+		if(factor > 0 && cooldown < 0){
+			factor -= Time.deltaTime*100;
+			lines[0].localPosition = new Vector3(0, 16+factor, 0);
+			lines[1].localPosition = new Vector3(16+factor, 0, 0);
+			lines[2].localPosition = new Vector3(0, -16-factor, 0);
+			lines[3].localPosition = new Vector3(-16-factor, 0, 0);
+		}
+	}
+}

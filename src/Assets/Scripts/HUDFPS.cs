@@ -1,0 +1,45 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent (typeof (Text))]
+public class HUDFPS : MonoBehaviour {
+	public float updateInterval = 0.5f;
+	
+	private float accum = 0; // FPS accumulated over the interval
+	private int frames = 0; // Frames drawn over the interval
+	private float timeleft; // Left time for current interval
+    Text guiText;
+	
+	void Start()
+	{
+		timeleft = updateInterval;
+        guiText = GameObject.Find("FPS").GetComponent<Text>();
+	}
+
+	void Update()
+	{
+		timeleft -= Time.deltaTime;
+		accum += Time.timeScale/Time.deltaTime;
+		++frames;
+		
+		// Interval ended - update GUI text and start new interval
+		if( timeleft <= 0.0 )
+		{
+			// display two fractional digits (f2 format)
+			float fps = accum/frames;
+			string format = System.String.Format("{0:F2} FPS",fps);
+            guiText.text = format;
+			
+			if(fps < 10)
+				guiText.color = Color.red;
+			else 
+				if(fps < 30)
+					guiText.color = Color.yellow;
+				else
+					guiText.color = Color.green;
+			timeleft = updateInterval;
+			accum = 0.0f;
+			frames = 0;
+		}
+	}
+}
