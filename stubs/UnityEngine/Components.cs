@@ -80,7 +80,7 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity) =>
-			Object.FindObjectsOfType<Collider>().Where(c => c.enabled).Select(c => new RaycastHit { collider = c, distance = c.bounds.Hit(ray), point = ray.GetPoint(c.bounds.Hit(ray)) })
+			Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.layer != 2).Select(c => new RaycastHit { collider = c, distance = c.bounds.Hit(ray), point = ray.GetPoint(c.bounds.Hit(ray)) })
 				.Where(h => h.distance >= 0 && h.distance <= maxDistance).ToArray();
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity) => RaycastAll(new Ray(origin, direction), maxDistance);
 	}
@@ -198,7 +198,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static int targetFrameRate;
-		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "PixelApocalypse");
+		public static string persistentDataPath = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "PixelApocalypse")).FullName;
 		public static int loadedLevel => Engine.loadedLevel;
 		public static void LoadLevel(int index) => Engine.pendingLevel = index.ToString();
 		public static void LoadLevel(string name) => Engine.pendingLevel = name;

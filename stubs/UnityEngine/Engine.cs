@@ -217,7 +217,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					bool engine = t.Assembly == typeof(Engine).Assembly;
-					if (own.Contains(f.Name) || f.IsNotSerialized || !engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (own.Contains(f.Name) || (f.Attributes & FieldAttributes.NotSerialized) != 0 || !engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
 		}
