@@ -124,7 +124,7 @@ public class Manager : MonoBehaviour {
         {
             GameSave.saveGame(myPlayerGO.transform);
         }
-        MultiplayerMenu.displayMessage("Lost connection to server");
+        MainMenu.displayMessage("Lost connection to server");
         Application.LoadLevel(0);
     }
 
