@@ -240,6 +240,10 @@ public class Player : MonoBehaviour
 			sound.PlayOneShot(drinkSound);
 			removeItem(item,1);
 			break;
+		case ItemDef.ItemType.Health:
+			healthObj.health=Mathf.Clamp(healthObj.health+def.value,0,100);
+			removeItem(item,1);
+			break;
 		case ItemDef.ItemType.Weapon:
 			photonView.RPC("switchWeapon",PhotonTargets.AllBuffered,def.name);
 			break;
