@@ -73,6 +73,11 @@ public class TouchControls : MonoBehaviour {
         {
             curVelocity.y -= 10 * Time.deltaTime;
         }
+        if (isJumping)
+        {
+            curVelocity.y = jumpSpeed * Time.deltaTime;
+            isJumping = transform.position.y + curVelocity.y < toReach;
+        }
 
         cc.Move(curVelocity);
 
