@@ -12,6 +12,7 @@ public static class Game
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pixel-apocalypse-tests");
 		PlayerPrefs.DeleteAll();
+		File.Delete(Path.Combine(Application.persistentDataPath, "game.save"));
 		Restart(scene);
 	}
 
@@ -20,6 +21,7 @@ public static class Game
 	{
 		PhotonNetwork.Reset();
 		Player.started = false;
+		SaveGame.values.Clear();
 		Player.selectedItem = string.Empty;
 		Manager.zombies.Clear();
 		Manager.spawnQueue.Clear();
