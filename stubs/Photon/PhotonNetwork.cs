@@ -18,7 +18,7 @@ public class Room : RoomInfo { }
 
 public static class PhotonNetwork
 {
-	public static bool offlineMode, autoJoinLobby = true, insideLobby;
+	public static bool offlineMode, autoJoinLobby = true;
 	public static int sendRate = 20, sendRateOnSerialize = 10;
 	public static PhotonPlayer player = new PhotonPlayer(1, "");
 	public static string playerName { get => player.name; set => player.name = value; }
@@ -29,7 +29,7 @@ public static class PhotonNetwork
 	static int lastViewID = 1000;
 	static readonly List<Room> rooms = new List<Room>();
 
-	public static void Reset() { Leave(); rooms.Clear(); online = insideLobby = offlineMode = false; }
+	public static void Reset() { Leave(); rooms.Clear(); online = offlineMode = false; }
 
 	public static bool ConnectUsingSettings(string gameVersion)
 	{
@@ -37,14 +37,14 @@ public static class PhotonNetwork
 		offlineMode = false;
 		online = true;
 		Send("OnConnectedToPhoton");
-		if (autoJoinLobby) { insideLobby = true; Send("OnJoinedLobby"); Send("OnReceivedRoomListUpdate"); }
+		if (autoJoinLobby) { Send("OnJoinedLobby"); Send("OnReceivedRoomListUpdate"); }
 		return true;
 	}
 
 	public static void Disconnect()
 	{
 		Leave();
-		online = insideLobby = offlineMode = false;
+		online = offlineMode = false;
 		Send("OnDisconnectedFromPhoton");
 	}
 
@@ -73,7 +73,6 @@ public static class PhotonNetwork
 		Leave();
 		r.playerCount++;
 		room = r;
-		insideLobby = false;
 		Send("OnJoinedRoom");
 		return true;
 	}

@@ -65,7 +65,6 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public bool isKinematic, useGravity = true;
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += force * (mode == ForceMode.Force ? Time.fixedDeltaTime : 1);
 	}
 
@@ -88,21 +87,16 @@ namespace UnityEngine
 	public class NavMeshAgent : Behaviour
 	{
 		public float speed = 3.5f, stoppingDistance;
-		public Vector3 velocity;
 		bool hasPath, stopped;
 		Vector3 _destination;
-		public Vector3 destination { get => _destination; set => SetDestination(value); }
-		public float remainingDistance => hasPath ? Vector3.Distance(transform.position, _destination) : 0;
 		public bool SetDestination(Vector3 target) { _destination = target; hasPath = true; stopped = false; return true; }
-		public void Stop() { stopped = true; velocity = Vector3.zero; }
+		public void Stop() => stopped = true;
 		public void Resume() => stopped = false;
-		public void ResetPath() => hasPath = false;
 
 		void Update()
 		{
 			Vector3 to = new Vector3(_destination.x, transform.position.y, _destination.z) - transform.position;
-			if (!hasPath || stopped || to.magnitude <= Math.Max(stoppingDistance, 1e-3f)) { velocity = Vector3.zero; return; }
-			velocity = to.normalized * speed;
+			if (!hasPath || stopped || to.magnitude <= Math.Max(stoppingDistance, 1e-3f)) return;
 			transform.rotation = Quaternion.LookRotation(to);
 			transform.position = Vector3.MoveTowards(transform.position, transform.position + to, speed * Time.deltaTime);
 		}
@@ -140,8 +134,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip, lastPlayed;
-		public float volume = 1;
-		public bool isPlaying, loop;
+		public bool isPlaying;
 		public int plays;
 		public void Play() { isPlaying = true; lastPlayed = clip; plays++; }
 		public void Stop() => isPlaying = false;
@@ -182,11 +175,9 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		public static bool mouseButtonUp;
 		public static Dictionary<string, float> axes = new Dictionary<string, float>();
-		public static int touchCount => touches.Length;
 		public static Touch GetTouch(int i) => touches[i];
 		public static bool GetMouseButtonUp(int button) => mouseButtonUp;
 		public static float GetAxisRaw(string name) => axes.TryGetValue(name, out float v) ? v : 0;
-		public static float GetAxis(string name) => GetAxisRaw(name);
 	}
 
 	public static class Screen
@@ -199,7 +190,6 @@ namespace UnityEngine
 	{
 		public static int targetFrameRate;
 		public static string persistentDataPath = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "PixelApocalypse")).FullName;
-		public static int loadedLevel => Engine.loadedLevel;
 		public static void LoadLevel(int index) => Engine.pendingLevel = index.ToString();
 		public static void LoadLevel(string name) => Engine.pendingLevel = name;
 		public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
@@ -242,7 +232,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogWarning(object message) => Console.WriteLine(message);
 		public static void LogError(object message) => Console.WriteLine(message);
 		public static void LogException(Exception e) => Console.WriteLine(e);
 	}

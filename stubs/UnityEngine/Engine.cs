@@ -20,7 +20,6 @@ namespace UnityEngine
 			c.Advance();
 			return c;
 		}
-		public void StopAllCoroutines() => routines.Clear();
 	}
 
 	public class Coroutine

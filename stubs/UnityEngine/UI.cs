@@ -23,7 +23,6 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction> persistent = new List<UnityAction>(), runtime = new List<UnityAction>();
 		public void AddListener(UnityAction a) => runtime.Add(a);
-		public void RemoveListener(UnityAction a) => runtime.Remove(a);
 		public void RemoveAllListeners() => runtime.Clear();
 		public void AddPersistentListener(UnityAction a) => persistent.Add(a);
 		public void Invoke() { foreach (UnityAction a in persistent.ToArray()) Call(() => a()); foreach (UnityAction a in runtime.ToArray()) Call(() => a()); }
