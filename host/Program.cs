@@ -46,7 +46,7 @@ public static class Host
 					break;
 				case "wait": Run(F(last)); break;
 				case "show":
-					foreach (GameObject g in Live()) foreach (Text t in g.GetComponents<Text>()) Console.WriteLine(Path(g.transform) + ": " + t.text);
+					foreach (GameObject g in Engine.All(true)) foreach (Text t in g.GetComponents<Text>()) Console.WriteLine(Path(g.transform) + ": " + t.text);
 					break;
 				case "scene":
 					foreach (GameObject g in Engine.Roots.ToList().Where(g => g.activeInHierarchy)) Console.WriteLine(g.name + " [" + g.tag + "] " + g.transform.position);
@@ -76,15 +76,13 @@ public static class Host
 
 	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-	static IEnumerable<GameObject> Live() => Engine.Roots.ToList().SelectMany(Engine.Tree).Where(g => g.activeInHierarchy);
-
 	static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
-	static T Get<T>(string name) where T : Selectable => Live().Where(g => g.name == name).Select(g => g.GetComponent<T>()).FirstOrDefault(s => s != null);
+	static T Get<T>(string name) where T : Selectable => Engine.All(true).Where(g => g.name == name).Select(g => g.GetComponent<T>()).FirstOrDefault(s => s != null);
 
 	static void Press(string name, float seconds)
 	{
-		GameObject g = Live().First(o => o.GetComponent<Selectable>() != null && (o.name == name || o.transform.Cast<Transform>().Any(c => c.GetComponent<Text>()?.text == name)));
+		GameObject g = Engine.All(true).First(o => o.GetComponent<Selectable>() != null && (o.name == name || o.transform.Cast<Transform>().Any(c => c.GetComponent<Text>()?.text == name)));
 		Selectable[] s = g.GetComponents<Selectable>();
 		foreach (Selectable x in s) x.pressed = true;
 		Run(Math.Max(seconds, Time.deltaTime));

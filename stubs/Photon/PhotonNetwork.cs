@@ -99,11 +99,7 @@ public static class PhotonNetwork
 	// PUN's callbacks go to every active MonoBehaviour with a method of that name; one that throws is printed.
 	static void Send(string name, params object[] args)
 	{
-		foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-		{
-			MethodInfo m = Methods(b, name).FirstOrDefault(x => x.GetParameters().Length <= args.Length);
-			if (m != null) Invoke(b, m, args);
-		}
+		foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()) Engine.Send(b, name, args);
 	}
 	internal static IEnumerable<MethodInfo> Methods(object o, string name)
 	{

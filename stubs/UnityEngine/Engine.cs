@@ -85,7 +85,7 @@ namespace UnityEngine
 		public static IEnumerable<GameObject> Tree(GameObject g) =>
 			new[] { g }.Concat(g.transform.children.ToList().SelectMany(c => Tree(c.gameObject)));
 
-		internal static IEnumerable<GameObject> All(bool activeOnly) =>
+		public static IEnumerable<GameObject> All(bool activeOnly) =>
 			Roots.ToList().SelectMany(Tree).Where(g => !g.destroyed && (!activeOnly || g.activeInHierarchy));
 
 		static MethodInfo Method(Type t, string name)
