@@ -22,6 +22,10 @@ public class InGameTests
 		Game.Do("click ChatBtn", "type ChatInput hi all", "click sendBtn");
 		Assert.Equal("<" + PhotonNetwork.playerName + "> hi all", Game.Text("Line0"));
 		Assert.False(Manager.chatInput.activeInHierarchy);
+		Game.Do("click MenuBtn", "click RespawnBtn", "click RespawnConfirm", "click respawnBtn", "wait 0.1");
+		Game.Do("click ChatBtn", "type ChatInput after respawn", "click sendBtn");
+		string me = PhotonNetwork.playerName;
+		Assert.Matches("^<" + me + "> after respawn," + me + " was \\w+ by " + me + ",<" + me + "> hi all,$", Lines());
 	}
 
 	[Fact]

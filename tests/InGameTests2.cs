@@ -100,6 +100,7 @@ public class InGameTests2
 		me.GetComponent<Health>().health = 70;
 		P.food = 40;
 		P.water = 30;
+		Game.Get<RectTransform>("RunBar").sizeDelta = new Vector2(36, 10);
 		P.addItem(new Item("Apple", 2));
 		me.GetComponent<PhotonView>().RPC("switchWeapon", PhotonTargets.All, "Glock");
 		Gun g = Game.Get<Gun>("Glock");
@@ -115,6 +116,7 @@ public class InGameTests2
 		Assert.Equal(70, me.GetComponent<Health>().health);
 		Assert.Equal(40, P.food, 0);
 		Assert.Equal(30, P.water, 0);
+		Assert.InRange(P.energy, 50, 51);
 		Assert.Equal("7/3", Game.Text("magAmmo") + Game.Text("totalAmmo"));
 		Assert.Equal("Glock", me.GetComponent<GunControl>().currentGun);
 		Assert.Equal(new[] { "Flashlight1", "Juice Box1", "Chocolate Bar1", "Apple2" }, Inv);

@@ -99,6 +99,7 @@ public class Player : MonoBehaviour
 
 		if (!started) {
 			GameSave.loadGame(transform);
+			runBar.sizeDelta = new Vector2 (energy/100*72f, runBar.sizeDelta.y);
 			started=true;
 		} else {
 			addItem (new Item("Flashlight",1));

@@ -170,6 +170,7 @@ public class Manager : MonoBehaviour {
         crosshair = thisTransform.GetComponent<Crosshair>();
 
         GameObject.Find("Interact").GetComponent<Button>().onClick.RemoveAllListeners();
+        sendButton.onClick.RemoveAllListeners();
 
         foreach (Button b in FindObjectsOfType(typeof(Button)))
         {
