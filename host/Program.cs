@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -46,7 +45,7 @@ public static class Host
 					break;
 				case "wait": Run(F(last)); break;
 				case "show":
-					foreach (GameObject g in Engine.All(true)) foreach (Text t in g.GetComponents<Text>()) Console.WriteLine(Path(g.transform) + ": " + t.text);
+					foreach (GameObject g in Engine.All()) foreach (Text t in g.GetComponents<Text>()) Console.WriteLine(Path(g.transform) + ": " + t.text);
 					break;
 				case "scene":
 					foreach (GameObject g in Engine.Roots.ToList().Where(g => g.activeInHierarchy)) Console.WriteLine(g.name + " [" + g.tag + "] " + g.transform.position);
@@ -69,7 +68,7 @@ public static class Host
 		if (first is GameObject && !Engine.Roots.Contains(first)) Run(Time.deltaTime * 2);
 	}
 
-	static void Run(float seconds)
+	public static void Run(float seconds)
 	{
 		for (float t = 0; t < seconds - 1e-4f; t += Time.deltaTime) Step();
 	}
@@ -78,16 +77,16 @@ public static class Host
 
 	static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
-	static T Get<T>(string name) where T : Selectable => Engine.All(true).Where(g => g.name == name).Select(g => g.GetComponent<T>()).FirstOrDefault(s => s != null);
+	static T Get<T>(string name) where T : Selectable => Engine.All().Where(g => g.name == name).Select(g => g.GetComponent<T>()).FirstOrDefault(s => s != null);
 
 	static void Press(string name, float seconds)
 	{
-		GameObject g = Engine.All(true).First(o => o.GetComponent<Selectable>() != null && (o.name == name || o.transform.Cast<Transform>().Any(c => c.GetComponent<Text>()?.text == name)));
+		GameObject g = Engine.All().First(o => o.GetComponent<Selectable>() != null && (o.name == name || o.transform.Cast<Transform>().Any(c => c.GetComponent<Text>()?.text == name)));
 		Selectable[] s = g.GetComponents<Selectable>();
 		foreach (Selectable x in s) x.pressed = true;
 		Run(Math.Max(seconds, Time.deltaTime));
 		foreach (Selectable x in s) x.pressed = false;
-		if (g.activeInHierarchy) foreach (Button b in s.OfType<Button>().Where(b => b.interactable)) b.onClick.Invoke();
+		if (g.activeInHierarchy) foreach (Button b in s.OfType<Button>()) b.onClick.Invoke();
 		Input.mouseButtonUp = true;
 		Step();
 		Input.mouseButtonUp = false;
@@ -99,7 +98,7 @@ public static class Host
 		for (int i = 0; i < n; i++)
 		{
 			float k = n > 1 ? (float)i / (n - 1) : 1;
-			Input.touches = new[] { new UnityEngine.Touch { position = new Vector2(x + dx * k, y + dy * k), deltaPosition = i > 0 ? new Vector2(dx, dy) * (1f / (n - 1)) : Vector2.zero, phase = i > 0 ? TouchPhase.Moved : TouchPhase.Began } };
+			Input.touches = new[] { new UnityEngine.Touch { position = new Vector2(x + dx * k, y + dy * k) } };
 			Step();
 		}
 		Input.touches = new UnityEngine.Touch[0];

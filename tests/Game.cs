@@ -40,6 +40,16 @@ public static class Game
 	public static T Get<T>(string name) => GameObject.Find(name).GetComponent<T>();
 	public static string Text(string name) => Get<Text>(name).text;
 
+	// A character with TouchControls, its Footsteps with an AudioSource and clips as the game's have.
+	public static GameObject TouchCharacter()
+	{
+		GameObject t = new GameObject("Touch", typeof(CharacterController), typeof(Animator), typeof(AudioSource), typeof(Footsteps), typeof(TouchControls));
+		t.GetComponent<Footsteps>().clips = new[] { new AudioClip("step") };
+		new GameObject("Camera").transform.SetParent(t.transform);
+		new GameObject("Arms", typeof(Animator)).transform.SetParent(t.transform);
+		return t;
+	}
+
 	// Puts a prefab's copy in front of the player, as the scene or the network would.
 	public static GameObject Place(string prefab, float ahead)
 	{

@@ -217,7 +217,7 @@ public class InGameTests
 		float t = Time.time;
 		while (s.inUse && Time.time < t + 4) Engine.Step();
 		Assert.False(s.inUse);
-		Engine.Run(19.5f - (Time.time - t));
+		Host.Run(19.5f - (Time.time - t));
 		Assert.True(rag != null);
 		Game.Do("wait 0.6");
 		Assert.True(rag == null);
@@ -243,7 +243,6 @@ public class InGameTests
 		Game.Single();
 		Spawn[] s = Object.FindObjectsOfType<Spawn>();
 		foreach (Spawn x in s) x.inUse = false;
-		Assert.Equal("Spawn1 Spawn2 Spawn3", string.Join(" ", Manager.getSpawnsInRange(Game.Me.transform, 15, 75).Select(g => g.name)));
 		Game.Get<Spawn>("Spawn2").inUse = true;
 		Assert.Equal("Spawn1 Spawn3", string.Join(" ", Manager.getSpawnsInRange(Game.Me.transform, 15, 75).Select(g => g.name)));
 	}

@@ -8,7 +8,7 @@ public class InGameTests2
 	static Player P => Game.Me.GetComponent<Player>();
 	static string Stat(string n) => Game.Get<Transform>(n + "Stat").Find("Text").GetComponent<Text>().text;
 	static string[] Inv => Player.inventory.Select(i => i.name + i.amount).ToArray();
-	static void NoZombies() { foreach (GameObject g in GameObject.FindGameObjectsWithTag("Spawn").Concat(GameObject.FindGameObjectsWithTag("Zombie"))) Object.Destroy(g); }
+	internal static void NoZombies() { foreach (GameObject g in GameObject.FindGameObjectsWithTag("Spawn").Concat(GameObject.FindGameObjectsWithTag("Zombie"))) Object.Destroy(g); }
 
 	[Fact]
 	public void DeathShowsKillerAndDropsInventoryThenRespawnGivesNewPlayer()
@@ -181,9 +181,7 @@ public class InGameTests2
 	public void CrosshairSpreadsOnTouchMoveThenCloses()
 	{
 		Game.Single();
-		GameObject t = new GameObject("Touch", typeof(CharacterController), typeof(Animator), typeof(Footsteps), typeof(TouchControls));
-		new GameObject("Camera").transform.SetParent(t.transform);
-		new GameObject("Arms", typeof(Animator)).transform.SetParent(t.transform);
+		Game.TouchCharacter();
 		Transform l0 = Game.Get<Transform>("L0"), l3 = Game.Get<Transform>("L3");
 		Game.Do("touch 100 100 0 200 0.5");
 		float y = l0.localPosition.y;

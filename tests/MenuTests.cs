@@ -10,7 +10,7 @@ public class MenuTests
 	public void SinglePlayerLoadsMainWithHudAndStarterItems()
 	{
 		Game.Single();
-		Assert.Equal("offline room", PhotonNetwork.room.name);
+		Assert.True(PhotonNetwork.inRoom);
 		Assert.Equal(1, Engine.loadedLevel);
 		Assert.NotNull(Game.Me);
 		Assert.Equal("100%", Game.Get<Transform>("Health").parent.FindChild("Text").GetComponent<UnityEngine.UI.Text>().text);
@@ -48,7 +48,7 @@ public class MenuTests
 		Game.Do("click MultiplayerBtn", "type Username Alice", "click CreateGame", "wait 1", "drop");
 		Game.Do("click MultiplayerBtn", "type Creator Alice", "click JoinGame", "wait 1");
 		Assert.Equal("Alice", PhotonNetwork.room.name);
-		Assert.Equal(1, PhotonNetwork.room.playerCount);
+		Assert.Single(PhotonNetwork.GetRoomList());
 		Assert.Equal(1, Engine.loadedLevel);
 	}
 

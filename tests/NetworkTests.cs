@@ -74,7 +74,7 @@ public class NetworkTests
 		foreach (GameObject owner in new[] { Game.Me, z })
 		{
 			GameObject copy = Game.Place(owner == z ? "Zombie" : "PlayerV4", 10);
-			copy.GetComponent<PhotonView>().owner = new PhotonPlayer(2, "Bob");
+			copy.GetComponent<PhotonView>().owner = new PhotonPlayer("Bob");
 			Engine.Step();
 			Component a = owner.GetComponent<NetworkPlayer>() ?? (Component)owner.GetComponent<NetworkZombie>(), b = copy.GetComponent(a.GetType());
 			Sync(a, b);
@@ -96,7 +96,7 @@ public class NetworkTests
 		Game.Single();
 		Game.Me.GetComponent<PhotonView>().RPC("spawnInUse", PhotonTargets.All, "Spawn4", true, "Bob");
 		Game.Me.GetComponent<PhotonView>().RPC("spawnInUse", PhotonTargets.All, "Spawn5", true, "Bob");
-		Engine.Send(Game.Get<Manager>("Manager"), "OnPhotonPlayerDisconnected", new PhotonPlayer(2, "Bob"));
+		Engine.Send(Game.Get<Manager>("Manager"), "OnPhotonPlayerDisconnected", new PhotonPlayer("Bob"));
 		Assert.False(Game.Get<Spawn>("Spawn4").inUse || Game.Get<Spawn>("Spawn5").inUse);
 		Assert.True(Game.Get<Spawn>("Spawn1").inUse);
 	}

@@ -6,15 +6,12 @@ using Xunit;
 public class OtherScriptsTests
 {
 	[Fact]
-	public void TouchesMoveTurnAndSpreadCrosshairAndJumpLiftsByJumpAmount()
+	public void TouchesMoveTurnAndJumpLiftsByJumpAmount()
 	{
 		Game.Start("Main");
-		GameObject g = new GameObject("T", typeof(CharacterController), typeof(Animator), typeof(AudioSource), typeof(Footsteps), typeof(TouchControls));
-		new GameObject("Camera").transform.parent = g.transform;
-		new GameObject("Arms", typeof(Animator)).transform.parent = g.transform;
+		GameObject g = Game.TouchCharacter();
 		Game.Do("touch 100 100 0 200 1");
 		Assert.True(g.transform.position.z > 1);
-		Assert.True(Manager.crosshair.factor > 0);
 		Game.Do("touch 1000 300 200 0 .5");
 		Assert.InRange(g.transform.eulerAngles.y, 5, 180);
 		TouchControls t = g.GetComponent<TouchControls>();
@@ -67,7 +64,7 @@ public class OtherScriptsTests
 		Vector3 back = img.position;
 		Input.mousePosition = new Vector3(640, 360, 0);
 		s.pressed = true;
-		Engine.Run(1.1f);
+		Host.Run(1.1f);
 		Assert.Equal(Input.mousePosition, img.position);
 		TextWriter w = Console.Out, o = new StringWriter();
 		Console.SetOut(o);

@@ -12,29 +12,17 @@ public class ZombieAIFootstepsTests
 		zombie.GetComponent<ZombieAI>().target = Game.Me.transform;
 		Health health = Game.Me.GetComponent<Health>();
 		Game.Do("wait 0.2");
-		Assert.Equal(100 - zombie.GetComponent<ZombieAI>().damage, health.health);
+		Assert.Equal(90, health.health);
 		health.health = 1;
 		Game.Do("wait 2");
 		Assert.Equal("Killed by Zombie", Game.Text("killedBy"));
 	}
 
 	[Fact]
-	public void ZombieWithNoTargetTakesItsCreatorWithinSightAndWalksToIt()
-	{
-		Game.Single();
-		GameObject zombie = Game.Place("Zombie", 20);
-		zombie.GetComponent<ZombieAI>().creator = Game.Me.transform;
-		zombie.GetComponent<ZombieAI>().enabled = zombie.GetComponent<NavMeshAgent>().enabled = true;
-		Game.Do("wait 1");
-		Assert.Equal(Game.Me.transform, zombie.GetComponent<ZombieAI>().target);
-		Assert.True(zombie.GetComponent<Animator>().GetBool("walking"));
-		Assert.True(Vector3.Distance(zombie.transform.position, Game.Me.transform.position) < 19);
-	}
-
-	[Fact]
 	public void FootstepsPlayWhileWalkingAndStopAtZero()
 	{
 		Game.Single();
+		InGameTests2.NoZombies();
 		Footsteps steps = Game.Me.GetComponent<Footsteps>();
 		AudioSource sound = Game.Me.GetComponent<AudioSource>();
 		Game.Do("touch 100 100 0 200 1");

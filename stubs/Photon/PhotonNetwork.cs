@@ -5,28 +5,26 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
-public enum DisconnectCause { ExceptionOnConnect, TimeoutDisconnect, DisconnectByServer, Exception, InvalidRegion, MaxCcuReached, InvalidAuthentication }
+public enum PhotonTargets { All, AllBuffered }
+public enum DisconnectCause { MaxCcuReached }
 
 public class RoomInfo
 {
 	public string name;
 	public int playerCount, maxPlayers;
-	public bool open = true, visible = true;
 }
 public class Room : RoomInfo { }
 
 public static class PhotonNetwork
 {
 	public static bool offlineMode, autoJoinLobby = true;
-	public static int sendRate = 20, sendRateOnSerialize = 10;
-	public static PhotonPlayer player = new PhotonPlayer(1, "");
+	public static int sendRate, sendRateOnSerialize;
+	public static PhotonPlayer player = new PhotonPlayer("");
 	public static string playerName { get => player.name; set => player.name = value; }
 	public static Room room;
 	public static bool inRoom => room != null;
 	public static bool connected => offlineMode || online;
 	static bool online;
-	static int lastViewID = 1000;
 	static readonly List<Room> rooms = new List<Room>();
 
 	public static void Reset() { Leave(); rooms.Clear(); online = offlineMode = false; }
@@ -49,25 +47,24 @@ public static class PhotonNetwork
 	}
 
 	public static int GetPing() => 0;
-	public static RoomInfo[] GetRoomList() => rooms.Where(r => r.visible).ToArray();
+	public static RoomInfo[] GetRoomList() => rooms.ToArray();
 
 	public static bool CreateRoom(string roomName, bool isVisible = true, bool isOpen = true, int maxPlayers = 0)
 	{
-		Room room = new Room { name = roomName, visible = isVisible, open = isOpen, maxPlayers = maxPlayers };
+		Room room = new Room { name = roomName, maxPlayers = maxPlayers };
 		if (!offlineMode) rooms.Add(room);
 		return Enter(room);
 	}
 
-	public static bool JoinRoom(string roomName) => Join(rooms.FirstOrDefault(r => r.name == roomName && Open(r)), "OnPhotonJoinRoomFailed");
-	public static bool JoinRandomRoom() => Join(offlineMode ? new Room { name = "offline room" } : rooms.FirstOrDefault(r => r.visible && Open(r)), "OnPhotonRandomJoinFailed");
-
-	static bool Open(Room r) => r.open && (r.maxPlayers == 0 || r.playerCount < r.maxPlayers);
-	static bool Join(Room r, string failed)
+	public static bool JoinRoom(string roomName)
 	{
+		Room r = rooms.FirstOrDefault(x => x.name == roomName);
 		if (r != null) return Enter(r);
-		Send(failed);
+		Send("OnPhotonJoinRoomFailed");
 		return false;
 	}
+	public static bool JoinRandomRoom() => Enter(new Room { name = "offline room" });
+
 	static bool Enter(Room r)
 	{
 		Leave();
@@ -86,10 +83,8 @@ public static class PhotonNetwork
 
 	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group)
 	{
-		UnityEngine.Object prefab = Resources.Load(prefabName);
-		if (prefab == null) { Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder."); return null; }
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
-		foreach (PhotonView view in go.GetComponentsInChildren<PhotonView>()) { view.viewID = ++lastViewID; view.owner = player; }
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(prefabName), position, rotation);
+		foreach (PhotonView view in go.GetComponentsInChildren<PhotonView>()) view.owner = player;
 		return go;
 	}
 	public static void Destroy(GameObject go) => UnityEngine.Object.Destroy(go);

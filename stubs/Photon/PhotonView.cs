@@ -7,15 +7,11 @@ using UnityEngine;
 
 public class PhotonView : MonoBehaviour
 {
-	public int viewID;
 	public PhotonPlayer owner;
 	public bool isMine => owner == null || owner == PhotonNetwork.player;
 
-	// Every target but Others runs here; a player target is this process's player.
-	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
-	{
-		if (target != PhotonTargets.Others && target != PhotonTargets.OthersBuffered) Run(methodName, parameters);
-	}
+	// Every target runs here; a player target is this process's player.
+	public void RPC(string methodName, PhotonTargets target, params object[] parameters) => Run(methodName, parameters);
 	public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters) => Run(methodName, parameters);
 
 	void Run(string name, object[] args)
@@ -27,16 +23,14 @@ public class PhotonView : MonoBehaviour
 				found = true;
 				PhotonNetwork.Invoke(b, m, args);
 			}
-		if (!found) Console.WriteLine("PhotonView " + viewID + " has no [RPC] method " + name + " taking " + args.Length + " parameters");
+		if (!found) Console.WriteLine("PhotonView on " + name + " has no [RPC] method " + name + " taking " + args.Length + " parameters");
 	}
 }
 
 public class PhotonPlayer
 {
-	public int ID;
 	public string name;
-	public bool isLocal => this == PhotonNetwork.player;
-	public PhotonPlayer(int id, string name) { ID = id; this.name = name; }
+	public PhotonPlayer(string name) { this.name = name; }
 }
 
 public class PhotonStream
@@ -44,7 +38,6 @@ public class PhotonStream
 	readonly List<object> data;
 	int next;
 	public bool isWriting { get; }
-	public bool isReading => !isWriting;
 	public PhotonStream(bool write, object[] data = null) { isWriting = write; this.data = new List<object>(data ?? new object[0]); }
 	public void SendNext(object o) => data.Add(o);
 	public object ReceiveNext() => data[next++];

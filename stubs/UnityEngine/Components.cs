@@ -46,8 +46,6 @@ namespace UnityEngine
 	public class CharacterController : Collider
 	{
 		public bool isGrounded;
-		public float height { get => size.y; set => size = new Vector3(size.x, value, size.z); }
-		public float radius { get => size.x / 2; set => size = new Vector3(value * 2, size.y, value * 2); }
 		public CharacterController() { size = new Vector3(1, 2, 1); }
 
 		// The stand-in's world is flat ground at y = 0.
@@ -60,12 +58,11 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force }
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity;
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += force * (mode == ForceMode.Force ? Time.fixedDeltaTime : 1);
+		public void AddForce(Vector3 force, ForceMode mode) { }
 	}
 
 	public struct RaycastHit
@@ -86,7 +83,7 @@ namespace UnityEngine
 
 	public class NavMeshAgent : Behaviour
 	{
-		public float speed = 3.5f, stoppingDistance;
+		public float speed = 3.5f;
 		bool hasPath, stopped;
 		Vector3 _destination;
 		public bool SetDestination(Vector3 target) { _destination = target; hasPath = true; stopped = false; return true; }
@@ -96,7 +93,7 @@ namespace UnityEngine
 		void Update()
 		{
 			Vector3 to = new Vector3(_destination.x, transform.position.y, _destination.z) - transform.position;
-			if (!hasPath || stopped || to.magnitude <= Math.Max(stoppingDistance, 1e-3f)) return;
+			if (!hasPath || stopped || to.magnitude <= 1e-3f) return;
 			transform.rotation = Quaternion.LookRotation(to);
 			transform.position = Vector3.MoveTowards(transform.position, transform.position + to, speed * Time.deltaTime);
 		}
@@ -104,18 +101,18 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float farClipPlane = 1000, fieldOfView = 60;
+		public float farClipPlane = 1000;
 		public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
 		public Ray ScreenPointToRay(Vector3 p)
 		{
-			float k = Mathf.Sin(fieldOfView * Mathf.Deg2Rad / 2) / Mathf.Cos(fieldOfView * Mathf.Deg2Rad / 2) / (Screen.height / 2f);
+			float k = Mathf.Sin(30 * Mathf.Deg2Rad) / Mathf.Cos(30 * Mathf.Deg2Rad) / (Screen.height / 2f);
 			return new Ray(transform.position, transform.rotation * new Vector3((p.x - Screen.width / 2f) * k, (p.y - Screen.height / 2f) * k, 1));
 		}
 	}
 
 	public class AudioListener : Behaviour { }
 	public class Skybox : Behaviour { }
-	public class Light : Behaviour { public float intensity = 1; public Color color = Color.white; }
+	public class Light : Behaviour { public float intensity = 1; }
 
 	public class AudioClip : Object { public AudioClip(string name) { this.name = name; } }
 	public class Texture : Object { }
@@ -123,7 +120,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public Color color = Color.white;
 		public Material(string name) { this.name = name; }
 	}
 
@@ -134,12 +130,10 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip, lastPlayed;
-		public bool isPlaying;
 		public int plays;
-		public void Play() { isPlaying = true; lastPlayed = clip; plays++; }
-		public void Stop() => isPlaying = false;
+		public void Play() { lastPlayed = clip; plays++; }
+		public void Stop() { }
 		public void PlayOneShot(AudioClip c) { lastPlayed = c; plays++; }
-		public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
 	}
 
 	public class Animator : Behaviour
@@ -148,25 +142,19 @@ namespace UnityEngine
 		public void SetBool(string n, bool v) => parameters[n] = v;
 		public bool GetBool(string n) => parameters.TryGetValue(n, out object v) && (bool)v;
 		public void SetInteger(string n, int v) => parameters[n] = v;
-		public int GetInteger(string n) => parameters.TryGetValue(n, out object v) ? (int)v : 0;
-		public void SetFloat(string n, float v) => parameters[n] = v;
 		public void SetTrigger(string n) => parameters[n] = true;
 	}
 
 	public class Animation : Behaviour
 	{
 		public string lastPlayed;
-		public bool isPlaying;
-		public bool Play(string clip) { lastPlayed = clip; return isPlaying = true; }
-		public void Stop() => isPlaying = false;
+		public bool Play(string clip) { lastPlayed = clip; return true; }
+		public void Stop() { }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId;
-		public Vector2 position, deltaPosition;
-		public TouchPhase phase;
+		public Vector2 position;
 	}
 
 	public static class Input
@@ -199,16 +187,12 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, string> prefs;
-		static string loadedFrom;
 		static string File => Path.Combine(Application.persistentDataPath, "prefs.txt");
 
 		static Dictionary<string, string> Prefs()
 		{
-			if (prefs == null || loadedFrom != File)
-			{
-				loadedFrom = File;
+			if (prefs == null)
 				prefs = System.IO.File.Exists(File) ? System.IO.File.ReadAllLines(File).Select(l => l.Split('\t')).ToDictionary(p => p[0], p => p[1]) : new Dictionary<string, string>();
-			}
 			return prefs;
 		}
 		static void Set(string key, string value) { Prefs()[key] = value; Save(); }
@@ -232,7 +216,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogError(object message) => Console.WriteLine(message);
 		public static void LogException(Exception e) => Console.WriteLine(e);
 	}
 }

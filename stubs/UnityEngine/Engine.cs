@@ -40,8 +40,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction { }
-	public class WaitForSeconds : YieldInstruction
+	public class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
@@ -49,7 +48,7 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float deltaTime = 1f / 30, smoothDeltaTime = 1f / 30, fixedDeltaTime = 1f / 30, timeScale = 1, time;
+		public static float deltaTime = 1f / 30, smoothDeltaTime = 1f / 30, timeScale = 1, time;
 		public static int frameCount;
 	}
 
@@ -85,8 +84,8 @@ namespace UnityEngine
 		public static IEnumerable<GameObject> Tree(GameObject g) =>
 			new[] { g }.Concat(g.transform.children.ToList().SelectMany(c => Tree(c.gameObject)));
 
-		public static IEnumerable<GameObject> All(bool activeOnly) =>
-			Roots.ToList().SelectMany(Tree).Where(g => !g.destroyed && (!activeOnly || g.activeInHierarchy));
+		public static IEnumerable<GameObject> All() =>
+			Roots.ToList().SelectMany(Tree).Where(g => !g.destroyed && g.activeInHierarchy);
 
 		static MethodInfo Method(Type t, string name)
 		{
@@ -111,7 +110,7 @@ namespace UnityEngine
 		{
 			Time.frameCount++;
 			Time.time += Time.deltaTime;
-			List<Behaviour> all = All(true).SelectMany(g => g.comps).OfType<Behaviour>().ToList();
+			List<Behaviour> all = All().SelectMany(g => g.comps).OfType<Behaviour>().ToList();
 			foreach (MonoBehaviour b in all.OfType<MonoBehaviour>())
 				if (!b.started && Live(b)) { b.started = true; Send(b, "Start"); }
 			foreach (string phase in new[] { "FixedUpdate", "Update" })
@@ -136,11 +135,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Run(float seconds)
-		{
-			for (float t = 0; t < seconds - 1e-4f; t += Time.deltaTime) Step();
-		}
-
 		static void Kill(GameObject g)
 		{
 			if (g.destroyed) return;
@@ -155,7 +149,7 @@ namespace UnityEngine
 
 		static void Triggers()
 		{
-			List<Collider> cols = All(true).SelectMany(g => g.comps).OfType<Collider>().Where(c => c.enabled).ToList();
+			List<Collider> cols = All().SelectMany(g => g.comps).OfType<Collider>().Where(c => c.enabled).ToList();
 			var now = new HashSet<(Collider, Collider)>();
 			foreach (Collider t in cols.Where(c => c.isTrigger))
 				foreach (Collider o in cols)
@@ -172,7 +166,7 @@ namespace UnityEngine
 		}
 
 		// Instantiate: clones the whole hierarchy; references among the original's own objects point into the clone.
-		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Vector3 position, Quaternion rotation)
 		{
 			GameObject src = original is Component oc ? oc.gameObject : (GameObject)original;
 			var map = new Dictionary<Object, Object>();
@@ -182,7 +176,8 @@ namespace UnityEngine
 			foreach (var pair in map.ToList())
 				if (pair.Key is Component from) CopyFields(from, (Component)pair.Value, map);
 			copy.transform._parent = null;
-			if (position.HasValue) { copy.transform.localPosition = position.Value; copy.transform.localRotation = rotation.Value; }
+			copy.transform.localPosition = position;
+			copy.transform.localRotation = rotation;
 			return map[original];
 		}
 
@@ -216,7 +211,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					bool engine = t.Assembly == typeof(Engine).Assembly;
-					if (own.Contains(f.Name) || (f.Attributes & FieldAttributes.NotSerialized) != 0 || !engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (own.Contains(f.Name) || !engine && !f.IsPublic) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
 		}
@@ -235,7 +230,6 @@ namespace UnityEngine
 					IDictionary n = (IDictionary)Activator.CreateInstance(v.GetType());
 					foreach (DictionaryEntry e in d) n[e.Key] = e.Value;
 					return n;
-				case IList l when v.GetType().IsGenericType: return Activator.CreateInstance(v.GetType(), v);
 				default: return v;
 			}
 		}

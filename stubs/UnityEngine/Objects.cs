@@ -17,24 +17,21 @@ namespace UnityEngine
 		public static bool operator ==(Object a, Object b) => Dead(a) || Dead(b) ? Dead(a) && Dead(b) : ReferenceEquals(a, b);
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => !Dead(o);
-		public override string ToString() => name + " (" + GetType().Name + ")";
 
 		public static void Destroy(Object o) => Destroy(o, 0);
 		public static void Destroy(Object o, float t) { if (!Dead(o)) Engine.doomed.Add((o, Time.time + t)); }
 
-		public static Object Instantiate(Object original) => Engine.Clone(original, null, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation);
 
 		public static Object FindObjectOfType(Type t) => FindObjectsOfType(t).FirstOrDefault();
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static Object[] FindObjectsOfType(Type t) => Engine.All(true).SelectMany(g => g.comps).Where(t.IsInstanceOfType).Cast<Object>().ToArray();
+		public static Object[] FindObjectsOfType(Type t) => Engine.All().SelectMany(g => g.comps).Where(t.IsInstanceOfType).Cast<Object>().ToArray();
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 	}
 
 	public sealed class GameObject : Object
 	{
 		internal List<Component> comps = new List<Component>();
-		internal bool asset;
 		public Transform transform;
 		public string tag = "Untagged";
 		public int layer;
@@ -47,14 +44,12 @@ namespace UnityEngine
 			comps.Add(transform);
 			if (root) Engine.Roots.Add(this);
 		}
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components) : this(name, true)
 		{
 			foreach (Type t in components) AddComponent(t);
 		}
 
-		public GameObject gameObject => this;
-		public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent == null ? !asset : transform.parent.gameObject.activeInHierarchy);
+		public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public void SetActive(bool value) => activeSelf = value;
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -78,9 +73,9 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 		public T[] GetComponentsInChildren<T>() => Engine.Tree(this).SelectMany(g => g.comps).OfType<T>().ToArray();
 
-		public static GameObject Find(string name) => Engine.All(true).FirstOrDefault(g => g.name == name);
+		public static GameObject Find(string name) => Engine.All().FirstOrDefault(g => g.name == name);
 		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.All(true).Where(g => g.tag == tag).ToArray();
+		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.All().Where(g => g.tag == tag).ToArray();
 	}
 
 	public class Component : Object
@@ -114,7 +109,6 @@ namespace UnityEngine
 
 		public Quaternion localRotation { get => _localRotation; set => _localRotation = value.Normalized(); }
 		public Transform parent { get => _parent; set => SetParent(value); }
-		public Transform root => _parent == null ? this : _parent.root;
 		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
@@ -132,7 +126,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
 
 		public Vector3 TransformDirection(Vector3 v) => rotation * v;
 		public Vector3 InverseTransformDirection(Vector3 v) => Quaternion.Inverse(rotation) * v;
@@ -150,7 +143,6 @@ namespace UnityEngine
 		}
 		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
 		public void LookAt(Vector3 p) { if (p != position) rotation = Quaternion.LookRotation(p - position); }
-		public void LookAt(Transform t) => LookAt(t.position);
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -161,7 +153,7 @@ namespace UnityEngine
 			else Engine.Roots.Remove(gameObject);
 			_parent = p;
 			if (p != null) p.children.Add(this);
-			else if (!gameObject.asset) Engine.Roots.Add(gameObject);
+			else Engine.Roots.Add(gameObject);
 			if (worldPositionStays) { position = pos; rotation = rot; }
 		}
 
@@ -196,7 +188,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 
 	public static class Resources
 	{
@@ -204,7 +195,6 @@ namespace UnityEngine
 		public static void Add(string name, GameObject prefab)
 		{
 			Engine.Roots.Remove(prefab);
-			prefab.asset = true;
 			assets[name] = prefab;
 		}
 		public static Object Load(string name) => assets.TryGetValue(name, out Object o) ? o : null;

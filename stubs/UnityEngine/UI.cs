@@ -31,11 +31,9 @@ namespace UnityEngine.Events
 
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		List<UnityAction<T0>> persistent = new List<UnityAction<T0>>(), runtime = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> a) => runtime.Add(a);
-		public void RemoveAllListeners() => runtime.Clear();
+		List<UnityAction<T0>> persistent = new List<UnityAction<T0>>();
 		public void AddPersistentListener(UnityAction<T0> a) => persistent.Add(a);
-		public void Invoke(T0 arg) { foreach (var a in persistent.ToArray()) Call(() => a(arg)); foreach (var a in runtime.ToArray()) Call(() => a(arg)); }
+		public void Invoke(T0 arg) { foreach (var a in persistent.ToArray()) Call(() => a(arg)); }
 		internal override UnityEventBase Clone() => new UnityEvent<T0> { persistent = new List<UnityAction<T0>>(persistent) };
 	}
 }
@@ -54,7 +52,7 @@ namespace UnityEngine.UI
 
 	public class Selectable : MonoBehaviour
 	{
-		public bool pressed, interactable = true;
+		public bool pressed;
 		public Image image => GetComponent<Image>();
 		public bool IsPressed() => pressed && isActiveAndEnabled;
 	}

@@ -22,9 +22,7 @@ public class Footsteps : MonoBehaviour {
 			stepTimer -= Time.deltaTime;
 			if (stepTimer <= 0) {
 				stepTimer = stepInterval;
-				if (sound != null && clips != null && texture >= 0 && texture < clips.Length) {
-					sound.PlayOneShot(clips[texture]);
-				}
+				sound.PlayOneShot(clips[texture]);
 			}
 		}
 		else {
