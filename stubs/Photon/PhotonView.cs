@@ -23,7 +23,7 @@ public class PhotonView : MonoBehaviour
 				found = true;
 				PhotonNetwork.Invoke(b, m, args);
 			}
-		if (!found) Console.WriteLine("PhotonView on " + name + " has no [RPC] method " + name + " taking " + args.Length + " parameters");
+		if (!found) Console.WriteLine("PhotonView on " + gameObject.name + " has no [RPC] method " + name + " taking " + args.Length + " parameters");
 	}
 }
 
