@@ -19,8 +19,11 @@ public class InGameTests2
 		Assert.Equal("Killed by Bob", Game.Text("killedBy"));
 		Assert.Matches("^" + PhotonNetwork.playerName + " was \\w+ by Bob$", Game.Text("Line0"));
 		Assert.All(new[] { "Flashlight", "Juice_Box", "Chocolate_Bar" }, n => Assert.NotNull(GameObject.Find(n + "_obj(Clone)")));
-		Assert.True(Game.Me == null && Manager.ragdoll.transform.Find("body/Camera").GetComponent<Camera>().enabled);
+		GameObject rag = Manager.ragdoll;
+		Assert.True(Game.Me == null && rag.transform.Find("body/Camera").GetComponent<Camera>().enabled);
+		Manager.zombies[0].GetComponent<Health>().takeDamage(100, "Bob");
 		Game.Do("click respawnBtn", "wait 0.5");
+		Assert.True(rag == null);
 		Assert.Null(GameObject.Find("Dead"));
 		Assert.Equal(new[] { "Flashlight1", "Juice Box1", "Chocolate Bar1" }, Inv);
 		Assert.Equal("100%", Stat("Health"));
@@ -31,7 +34,8 @@ public class InGameTests2
 	public void RespawnFromMenuKillsPlayerByOwnNameAndClosesMenu()
 	{
 		Game.Single();
-		Game.Do("click MenuBtn", "click RespawnBtn", "click RespawnConfirm");
+		NoZombies();
+		Game.Do("wait 0.1", "click MenuBtn", "click RespawnBtn", "click RespawnConfirm");
 		Assert.Equal("Killed by " + PhotonNetwork.playerName, Game.Text("killedBy"));
 		Assert.Null(GameObject.Find("Menu"));
 	}

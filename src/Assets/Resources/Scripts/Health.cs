@@ -66,25 +66,26 @@ public class Health : MonoBehaviour {
     {
         if (dead)
             return;
-        Manager.ragdoll = (GameObject)Instantiate(Resources.Load("rag_player"), target, rotation);
-        Manager.ragdoll.transform.position = target;
+        GameObject ragdoll = (GameObject)Instantiate(Resources.Load("rag_player"), target, rotation);
+        ragdoll.transform.position = target;
         if (photonView.isMine)
         {
             if (!zombie)
             {
-                Manager.ragdoll.transform.FindChild("body").FindChild("Camera").GetComponent<Camera>().enabled = true;
-                Manager.ragdoll.transform.FindChild("body").FindChild("Camera").GetComponent<AudioListener>().enabled = true;
+                Manager.ragdoll = ragdoll;
+                ragdoll.transform.FindChild("body").FindChild("Camera").GetComponent<Camera>().enabled = true;
+                ragdoll.transform.FindChild("body").FindChild("Camera").GetComponent<AudioListener>().enabled = true;
             }
             else
             {
-                Manager.ragdoll.transform.FindChild("body").FindChild("body_000").GetComponent<SkinnedMeshRenderer>().material = zombieSkins[skin];
-                Manager.ragdoll.transform.FindChild("body").FindChild("CharRig_001").FindChild("transform_handle").FindChild("body_lower").GetComponent<Rigidbody>().AddForce(-Manager.ragdoll.transform.forward * 100.0f, ForceMode.Force);
-                Destroy(Manager.ragdoll, 20);
+                ragdoll.transform.FindChild("body").FindChild("body_000").GetComponent<SkinnedMeshRenderer>().material = zombieSkins[skin];
+                ragdoll.transform.FindChild("body").FindChild("CharRig_001").FindChild("transform_handle").FindChild("body_lower").GetComponent<Rigidbody>().AddForce(-ragdoll.transform.forward * 100.0f, ForceMode.Force);
+                Destroy(ragdoll, 20);
             }
         }
         else
         {
-            Destroy(Manager.ragdoll, 20);
+            Destroy(ragdoll, 20);
         }
         dead = true;
     }
@@ -100,7 +101,7 @@ public class Health : MonoBehaviour {
     }
     private void die(string killed)
     {
-        if (zombieSkins == null)
+        if (zombieSkins == null && GameObject.FindGameObjectWithTag("Zombie") != null)
         {
             zombieSkins = GameObject.FindGameObjectWithTag("Zombie").GetComponent<NetworkZombie>().skins;
         }
@@ -146,9 +147,9 @@ public class Health : MonoBehaviour {
             }
             
             PhotonNetwork.RemoveRPCs(PhotonNetwork.player);
+            photonView.RPC("spawnRagdoll", PhotonTargets.All, pos, rot, false, 0);
             PhotonNetwork.Destroy(Manager.myPlayerGO.GetComponent<PhotonView>());
             Player.inventory.Clear();
-            photonView.RPC("spawnRagdoll", PhotonTargets.All, pos, rot, false, 0);
         }
         else
         {
@@ -158,8 +159,8 @@ public class Health : MonoBehaviour {
             int index = GetComponent<NetworkZombie>().skinIndex;
             zombieSkins = GetComponent<NetworkZombie>().skins;
             Manager.spawnQueue.Add(GetComponent<ZombieAI>().spawn);
-            PhotonNetwork.Destroy(transform.GetComponent<PhotonView>());
             photonView.RPC("spawnRagdoll", PhotonTargets.All, pos, rot, true, index);
+            PhotonNetwork.Destroy(transform.GetComponent<PhotonView>());
         }
     }
 }
