@@ -33,6 +33,13 @@ public class NetworkTests
 		Game.Start("Multiplayer");
 		Game.Do("click NewRoomBtn", "click createRoomBtn", "wait 1");
 		Assert.Equal("Room 1", PhotonNetwork.room.name);
+		Game.Do("drop", "click MultiplayerBtn", "type Username Room 3", "click CreateGame", "wait 1", "drop");
+		Host.Load("Multiplayer");
+		UIMethods.EnableDisable("noRooms");
+		UIMethods.EnableDisable("noRooms");
+		Assert.NotNull(GameObject.Find("noRooms"));
+		Game.Do("click NewRoomBtn", "click createRoomBtn", "wait 1");
+		Assert.Equal("Room 4", PhotonNetwork.room.name);
 		Assert.Equal(1, Engine.loadedLevel);
 		Assert.NotNull(Game.Me);
 	}
@@ -49,6 +56,10 @@ public class NetworkTests
 		Game.Do("click JoinRoomBtn", "wait 1");
 		Assert.Equal("Room 1", PhotonNetwork.room.name);
 		Assert.Equal(1, Engine.loadedLevel);
+		Game.Do("drop", "click MultiplayerBtn", "type Username Ann-Marie", "click CreateGame", "wait 1", "drop");
+		Host.Load("Multiplayer");
+		Game.Do("click Ann-Marie - 0/4", "click JoinRoomBtn", "wait 1");
+		Assert.Equal("Ann-Marie", PhotonNetwork.room.name);
 	}
 
 	[Fact]

@@ -53,7 +53,7 @@ public class MultiplayerMenu : MonoBehaviour {
         if (selectedRoom == null)
             return;
         string room = selectedRoom.FindChild("Text").GetComponent<Text>().text;
-        string name = room.Split("-".ToCharArray())[0].Trim();
+        string name = room.Substring(0, room.LastIndexOf(" - "));
         print("Joining " + name);
         PhotonNetwork.JoinRoom(name);
     }
@@ -95,7 +95,10 @@ public class MultiplayerMenu : MonoBehaviour {
 
     void createRoom()
     {
-        PhotonNetwork.CreateRoom("Room " + (PhotonNetwork.GetRoomList().Length + 1));
+        int number = PhotonNetwork.GetRoomList().Length + 1;
+        while (getRoomByName("Room " + number) != null)
+            number++;
+        PhotonNetwork.CreateRoom("Room " + number);
         UIMethods.EnableDisable("CreateRoom");
         UIMethods.EnableDisable("Main");
         UIMethods.EnableDisable(connecting);

@@ -1,10 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Collections.Generic;
 
 public class UIMethods : MonoBehaviour {
     
     Button inventoryBtn;
     GameObject inventory;
+    static Dictionary<string, GameObject> toggled = new Dictionary<string, GameObject>();
 
 	// Use this for initialization
 	void Start () {
@@ -19,6 +21,9 @@ public class UIMethods : MonoBehaviour {
     public static void EnableDisable(string name)
     {
         GameObject go = GameObject.Find(name);
+        if (go == null)
+            go = toggled[name];
+        toggled[name] = go;
         go.SetActive(!go.activeSelf);
     }
 
