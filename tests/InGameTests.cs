@@ -51,6 +51,9 @@ public class InGameTests
 		Game.Single();
 		Game.Do("click InventoryBtn", "click Juice Box (1)");
 		Assert.Equal(new[] { "Flashlight (1)", "Juice Box (1)", "Chocolate Bar (1)" }, Slots());
+		P.switchItem(0, 2);
+		Assert.Equal(new[] { "Chocolate Bar", "Juice Box", "Flashlight" }, Player.inventory.Select(i => i.name));
+		Assert.Equal(5, Player.currentWeight);
 		Assert.Equal("Weight: 2", Game.Text("itemWeight"));
 		Assert.Equal("Current Weight: 5/20", Game.Text("currentWeight"));
 		Assert.Equal("Made with real fruit!", Game.Text("Desc"));
@@ -66,7 +69,8 @@ public class InGameTests
 		P.addItem(new Item("Can of Soup", 1));
 		P.water = h.health = 50;
 		P.food = 98;
-		Game.Do("click InventoryBtn", "click Juice Box (1)", "click Use", "click Chocolate Bar (1)", "click Use");
+		Assert.DoesNotContain("Exception", MenuTests.Printed("click InventoryBtn", "click Use"));
+		Game.Do("click Juice Box (1)", "click Use", "click Chocolate Bar (1)", "click Use");
 		Assert.Equal(new[] { 55, 100, 55 }, new[] { R(P.water), R(P.food), h.health });
 		Game.Do("click Can of Soup (1)", "click Use");
 		Assert.Equal(new[] { 60, 100, 60 }, new[] { R(P.water), R(P.food), h.health });

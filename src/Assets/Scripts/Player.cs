@@ -213,7 +213,9 @@ public class Player : MonoBehaviour
 
     void useItem()
     {
-       
+		if (selectedSlot == null) {
+			return;
+		}
 		ItemDef def = ItemDef.getDef (selectedItem);
 		Item item= null;
 		foreach(Item i in inventory) {
@@ -253,7 +255,7 @@ public class Player : MonoBehaviour
 			Transform wParent= transform.FindChild("CharRig_001").FindChild("transform_handle").FindChild("body_lower").FindChild("body_local").FindChild("Arms").FindChild("r_arm").FindChild("Weapons");
 		
 			while(index==-1) {
-				int i = Random.Range(0,wParent.childCount-1);
+				int i = Random.Range(0,wParent.childCount);
 				if(!wParent.GetChild(i).GetComponent<Gun>().melee) {
 					index=i;
 				}
@@ -326,7 +328,7 @@ public class Player : MonoBehaviour
 						Transform wParent= transform.FindChild("CharRig_001").FindChild("transform_handle").FindChild("body_lower").FindChild("body_local").FindChild("Arms").FindChild("r_arm").FindChild("Weapons");
 						
 						while(index==-1) {
-							int i = Random.Range(0,wParent.childCount-1);
+							int i = Random.Range(0,wParent.childCount);
 							if(!wParent.GetChild(i).GetComponent<Gun>().melee) {
 								index=i;
 							}
@@ -358,13 +360,10 @@ public class Player : MonoBehaviour
 		} 
 
 		if (toItem.name.Equals (string.Empty)) {
-			removeItem(fromItem,fromItem.amount);
+			inventory[fromSlot] = toItem;
 			inventory[toSlot] = fromItem;
 			print ("moving to "+toSlot);
 		} else {
-			removeItem(fromItem,fromItem.amount);
-			removeItem(toItem,toItem.amount);
-
 			inventory[fromSlot] = toItem;
 			inventory[toSlot] = fromItem;
 
