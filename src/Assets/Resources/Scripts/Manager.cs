@@ -89,7 +89,7 @@ public class Manager : MonoBehaviour {
             PlayerPrefs.SetFloat("sensitivity", sensitivity.value);
             PlayerPrefs.SetFloat("renderDist", renderDist.value);
 
-            if (myPlayerGO.transform != null)
+            if (myPlayerGO != null)
             {
                 myPlayerGO.transform.GetComponent<PlayerControls>().sensitivity = sensitivity.value;
                 camera.farClipPlane = renderDist.value;
@@ -120,7 +120,7 @@ public class Manager : MonoBehaviour {
     }
     void OnDisconnectedFromPhoton()
     {
-        if (myPlayerGO.transform != null)
+        if (myPlayerGO != null)
         {
             GameSave.saveGame(myPlayerGO.transform);
         }
