@@ -14,6 +14,11 @@ public class OtherScriptsTests
 		Assert.True(g.transform.position.z > 1);
 		Game.Do("touch 1000 300 200 0 .5");
 		Assert.InRange(g.transform.eulerAngles.y, 5, 180);
+		Transform cam = g.transform.Find("Camera");
+		cam.localPosition = new Vector3(0, 2, -3);
+		Game.Do("touch 1000 300 0 200 1");
+		Assert.True(Math.Abs(cam.localPosition.x) < 1e-3 && cam.localPosition.y > 2);
+		Assert.InRange((Math.Atan2(cam.localPosition.y, -cam.localPosition.z) - Math.Atan2(2, 3)) * 180 / Math.PI, 40, 48);
 		TouchControls t = g.GetComponent<TouchControls>();
 		t.jump();
 		float top = 0;

@@ -126,6 +126,7 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 up => rotation * Vector3.up;
+		public Vector3 right => rotation * Vector3.right;
 
 		public Vector3 TransformDirection(Vector3 v) => rotation * v;
 		public Vector3 InverseTransformDirection(Vector3 v) => Quaternion.Inverse(rotation) * v;

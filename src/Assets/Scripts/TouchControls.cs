@@ -120,12 +120,12 @@ public class TouchControls : MonoBehaviour {
                 float rot = camera.transform.localRotation.eulerAngles.x;
                 if (y > 0 && curDif < 43)
                 {
-                    camera.transform.position = RotatePointAroundPivot(camera.transform.position, transform.position, Quaternion.Euler(0, y * Time.deltaTime, 0));
+                    camera.transform.position = RotatePointAroundPivot(camera.transform.position, transform.position, Quaternion.AngleAxis(y, transform.right));
                     curDif += y;
                 }
                 if (y < 0 && curDif > -60)
                 {
-                    camera.transform.position = RotatePointAroundPivot(camera.transform.position, transform.position, Quaternion.Euler(0, y * Time.deltaTime, 0));
+                    camera.transform.position = RotatePointAroundPivot(camera.transform.position, transform.position, Quaternion.AngleAxis(y, transform.right));
                     curDif += y;
                 }
             }
