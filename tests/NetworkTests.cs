@@ -12,6 +12,13 @@ public class NetworkTests
 		Host.Load("Multiplayer");
 	}
 
+	// Makes room NAME through the main menu's Create Game, loses the connection, then starts the lobby again.
+	static void LobbyAfterUserRoom(string name)
+	{
+		Game.Do("drop", "click MultiplayerBtn", "type Username " + name, "click CreateGame", "wait 1", "drop");
+		Host.Load("Multiplayer");
+	}
+
 	static string[] Slots() => GameObject.Find("Content1").transform.Cast<Transform>().Select(s => s.Find("Text").GetComponent<Text>().text).ToArray();
 
 	[Fact]
@@ -33,8 +40,7 @@ public class NetworkTests
 		Game.Start("Multiplayer");
 		Game.Do("click NewRoomBtn", "click createRoomBtn", "wait 1");
 		Assert.Equal("Room 1", PhotonNetwork.room.name);
-		Game.Do("drop", "click MultiplayerBtn", "type Username Room 3", "click CreateGame", "wait 1", "drop");
-		Host.Load("Multiplayer");
+		LobbyAfterUserRoom("Room 3");
 		UIMethods.EnableDisable("noRooms");
 		UIMethods.EnableDisable("noRooms");
 		Assert.NotNull(GameObject.Find("noRooms"));
@@ -56,8 +62,7 @@ public class NetworkTests
 		Game.Do("click JoinRoomBtn", "wait 1");
 		Assert.Equal("Room 1", PhotonNetwork.room.name);
 		Assert.Equal(1, Engine.loadedLevel);
-		Game.Do("drop", "click MultiplayerBtn", "type Username Ann-Marie", "click CreateGame", "wait 1", "drop");
-		Host.Load("Multiplayer");
+		LobbyAfterUserRoom("Ann-Marie");
 		Game.Do("click Ann-Marie - 0/4", "click JoinRoomBtn", "wait 1");
 		Assert.Equal("Ann-Marie", PhotonNetwork.room.name);
 	}
