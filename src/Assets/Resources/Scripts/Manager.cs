@@ -107,11 +107,11 @@ public class Manager : MonoBehaviour {
 	}
     void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer)
     {
-        foreach (UsedSpawns name in usedSpawns)
+        foreach (UsedSpawns used in usedSpawns)
         {
-            if (name.playerName.Equals(otherPlayer.name))
+            if (used.playerName.Equals(otherPlayer.name))
             {
-                foreach (string spawn in name.spawns)
+                foreach (string spawn in used.spawns)
                 {
                     GameObject.Find(spawn).GetComponent<Spawn>().inUse = false;
                 }
@@ -130,30 +130,30 @@ public class Manager : MonoBehaviour {
 
     public static void addUsedSpawn(string name, string spawn)
     {
-        bool b = false;
-        foreach (UsedSpawns bal in usedSpawns)
+        bool found = false;
+        foreach (UsedSpawns used in usedSpawns)
         {
-            if (bal.playerName.Equals(name))
+            if (used.playerName.Equals(name))
             {
-                b = true;
-                bal.spawns.Add(spawn);
+                found = true;
+                used.spawns.Add(spawn);
             }
         }
 
-        if (b)
+        if (found)
             return;
 
-        List<string> thingy = new List<string>();
-        thingy.Add(spawn);
-        usedSpawns.Add(new UsedSpawns(name, thingy));
+        List<string> spawns = new List<string>();
+        spawns.Add(spawn);
+        usedSpawns.Add(new UsedSpawns(name, spawns));
     }
     public static void removeUsedSpawn(string name, string spawn)
     {
-        foreach (UsedSpawns bal in usedSpawns)
+        foreach (UsedSpawns used in usedSpawns)
         {
-            if (bal.playerName.Equals(name))
+            if (used.playerName.Equals(name))
             {
-                bal.spawns.Remove(spawn);
+                used.spawns.Remove(spawn);
             }
         }
     }
