@@ -99,7 +99,7 @@ public class Health : MonoBehaviour {
         else
             Manager.removeUsedSpawn(playerName, name);
     }
-    private void die(string killed)
+    private void die(string killer)
     {
         if (zombieSkins == null && GameObject.FindGameObjectWithTag("Zombie") != null)
         {
@@ -125,8 +125,8 @@ public class Health : MonoBehaviour {
                 }
             }
 
-            GameObject.Find("killedBy").GetComponent<Text>().text = "Killed by " + killed;
-            if (killed.Equals("Zombie"))
+            GameObject.Find("killedBy").GetComponent<Text>().text = "Killed by " + killer;
+            if (killer.Equals("Zombie"))
             {
                 photonView.RPC("sendMessage", PhotonTargets.All, new object[] { PhotonNetwork.playerName + " was "
                     + zombieDeathMessages[UnityEngine.Random.Range(0, zombieDeathMessages.Length)] + " by a Zombie" });
@@ -134,7 +134,7 @@ public class Health : MonoBehaviour {
             else
             {
                 photonView.RPC("sendMessage", PhotonTargets.All, new object[] { PhotonNetwork.playerName + " was "
-                    + playerDeathMessages[UnityEngine.Random.Range(0, playerDeathMessages.Length)] + " by " + killed});
+                    + playerDeathMessages[UnityEngine.Random.Range(0, playerDeathMessages.Length)] + " by " + killer});
             }
             Vector3 pos = Manager.myPlayerGO.transform.position;
             Quaternion rot = Manager.myPlayerGO.transform.rotation;
@@ -142,8 +142,8 @@ public class Health : MonoBehaviour {
             {
                 String name = Player.inventory[i].name;
                 name = name.Replace(" ", "_") + "_obj";
-                Vector3 pos2 = transform.position + transform.up + transform.forward * 2;
-                PhotonNetwork.Instantiate(name, pos2, Quaternion.identity, 0);
+                Vector3 dropLocation = transform.position + transform.up + transform.forward * 2;
+                PhotonNetwork.Instantiate(name, dropLocation, Quaternion.identity, 0);
             }
             
             PhotonNetwork.RemoveRPCs(PhotonNetwork.player);
