@@ -305,7 +305,7 @@ public class Player : MonoBehaviour
 	
 	[RPC]
 	public void dropItem(string name, Vector3 position) {
-		Instantiate( (GameObject)Resources.Load(name), position, new Quaternion(0,0,0,0));
+		Instantiate(Resources.Load(name), position, new Quaternion(0,0,0,0));
 	}
     [RPC]
     public void dropItem(GameObject go, string name, Vector3 position)
@@ -313,8 +313,6 @@ public class Player : MonoBehaviour
         Instantiate(go, position, new Quaternion(0, 0, 0, 0));
     }
 	void interact() {
-		Vector3 cameraPos = Manager.camera.transform.forward;
-		Ray ray2 = new Ray(Manager.camera.transform.position,cameraPos);
 		RaycastHit[] hits = Physics.RaycastAll(Manager.camera.transform.position,Manager.camera.transform.forward,5f);
 		foreach (RaycastHit hit in hits) {
 			if (hit.transform != null) {
@@ -438,11 +436,11 @@ public class Player : MonoBehaviour
 	}
 
 	Transform getItemTransform(string itemName) {
-		GameObject ctt = GameObject.Find ("Inventory2").transform.FindChild("ScrollView").FindChild("Content").gameObject;
-		for(int i =0;i<ctt.transform.childCount;i++) {
-			if(ctt.transform.GetChild(i) != null) {
-				if(ctt.transform.GetChild(i).FindChild ("Text").GetComponent<Text>().text.Split("(".ToCharArray())[0].Trim().Equals(itemName)) {
-					return ctt.transform.GetChild(i);
+		GameObject content = GameObject.Find ("Inventory2").transform.FindChild("ScrollView").FindChild("Content").gameObject;
+		for(int i =0;i<content.transform.childCount;i++) {
+			if(content.transform.GetChild(i) != null) {
+				if(content.transform.GetChild(i).FindChild ("Text").GetComponent<Text>().text.Split("(".ToCharArray())[0].Trim().Equals(itemName)) {
+					return content.transform.GetChild(i);
 				}
 			}
 		}
@@ -450,10 +448,10 @@ public class Player : MonoBehaviour
 	}
 
 	public static void refreshInventory() {
-		GameObject ctt = GameObject.Find ("Inventory2").transform.FindChild("ScrollView").FindChild("Content").gameObject;
-		for (int i = 0; i < ctt.transform.childCount; i++) {
-			if(ctt.transform.GetChild(i) != null) {
-				Destroy(ctt.transform.GetChild(i).gameObject);		
+		GameObject content = GameObject.Find ("Inventory2").transform.FindChild("ScrollView").FindChild("Content").gameObject;
+		for (int i = 0; i < content.transform.childCount; i++) {
+			if(content.transform.GetChild(i) != null) {
+				Destroy(content.transform.GetChild(i).gameObject);		
 			}
 		}
 
@@ -461,7 +459,7 @@ public class Player : MonoBehaviour
 		for(int i = 0; i < inventory.Count; i++) {
 			Item item = inventory[i];
 			Transform newSlot = ((GameObject) Instantiate(Resources.Load("InventorySlot"),new Vector3(0,(-36+(-74*i)),0),new Quaternion(0,0,0,0))).transform;
-			newSlot.SetParent(ctt.transform,false);
+			newSlot.SetParent(content.transform,false);
 
 			newSlot.FindChild("Text").GetComponent<Text>().text = item.name+" ("+item.amount+")";
 			newSlot.GetComponent<RectTransform>().anchoredPosition = new Vector3(0,(-36+(-74*i)), 0);
