@@ -6,7 +6,7 @@ public class Spawn : MonoBehaviour {
     public bool inUse;
     float cooldown;
     public bool needsToSpawn = false;
-    public Transform t2;
+    public Transform creator;
 
 	// Update is called once per frame
 	void Update () {
@@ -16,14 +16,14 @@ public class Spawn : MonoBehaviour {
         }
         else if (inUse && needsToSpawn)
         {
-            if (t2 == null)
+            if (creator == null)
                 return;
 
-            zombie = (GameObject)PhotonNetwork.Instantiate("Zombie", transform.position, new Quaternion(0, 0, 0, 0), 0);
+            zombie = PhotonNetwork.Instantiate("Zombie", transform.position, new Quaternion(0, 0, 0, 0), 0);
             zombie.GetComponent<NavMeshAgent>().enabled = true;
             zombie.GetComponent<ZombieAI>().enabled = true;
 
-            zombie.GetComponent<ZombieAI>().creator = t2;
+            zombie.GetComponent<ZombieAI>().creator = creator;
             zombie.GetComponent<ZombieAI>().spawn = transform;
             Manager.zombies.Add(zombie.transform);
 
@@ -34,7 +34,7 @@ public class Spawn : MonoBehaviour {
 
     public void spawn(Transform t)
     {
-        this.t2 = t;
+        this.creator = t;
         needsToSpawn = true;
     }
 }
