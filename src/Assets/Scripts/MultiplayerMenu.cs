@@ -81,10 +81,10 @@ public class MultiplayerMenu : MonoBehaviour {
         int height = 102;
         foreach (RoomInfo room in PhotonNetwork.GetRoomList())
         {
-            Transform room2 = ((GameObject)Instantiate(Resources.Load("RoomSlot"), new Vector3(0, -50 + -100 * num, 0), new Quaternion(0, 0, 0, 0))).transform;
-            room2.SetParent(roomContent.transform, false);
-            room2.FindChild("Text").GetComponent<Text>().text = room.name + " - " + room.playerCount + "/" + room.maxPlayers;
-            room2.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, -50 + -100 * num, 0);
+            Transform slot = ((GameObject)Instantiate(Resources.Load("RoomSlot"), new Vector3(0, -50 + -100 * num, 0), new Quaternion(0, 0, 0, 0))).transform;
+            slot.SetParent(roomContent.transform, false);
+            slot.FindChild("Text").GetComponent<Text>().text = room.name + " - " + room.playerCount + "/" + room.maxPlayers;
+            slot.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, -50 + -100 * num, 0);
             height = Mathf.Abs(-50 + -100 * num);
             num++;
         }
