@@ -117,7 +117,6 @@ public class TouchControls : MonoBehaviour {
 
                 transform.Rotate(0, x, 0, Space.World);
 
-                float rot = camera.transform.localRotation.eulerAngles.x;
                 if (y > 0 && curDif < 43)
                 {
                     camera.transform.position = RotatePointAroundPivot(camera.transform.position, transform.position, Quaternion.AngleAxis(y, transform.right));
