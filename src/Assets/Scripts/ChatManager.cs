@@ -43,7 +43,7 @@ public class ChatManager : MonoBehaviour {
 	}
 
 	public static void addMessage(string message){
-		if(messages.Count >= 4){
+		if(messages.Count >= chatMessages.Length){
 			messages.RemoveAt(0);
 			timers.RemoveAt(0);
 			messages.Add(message);
