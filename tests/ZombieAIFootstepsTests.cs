@@ -22,7 +22,7 @@ public class ZombieAIFootstepsTests
 	public void FootstepsPlayWhileWalkingAndStopAtZero()
 	{
 		Game.Single();
-		InGameTests2.NoZombies();
+		InGameSurvivalAndWorldTests.NoZombies();
 		Footsteps steps = Game.Me.GetComponent<Footsteps>();
 		AudioSource sound = Game.Me.GetComponent<AudioSource>();
 		Game.Do("touch 100 100 0 200 1");

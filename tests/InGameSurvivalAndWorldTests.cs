@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class InGameTests2
+public class InGameSurvivalAndWorldTests
 {
 	static Player P => Game.Me.GetComponent<Player>();
 	static string Stat(string n) => Game.Get<Transform>(n + "Stat").Find("Text").GetComponent<Text>().text;
