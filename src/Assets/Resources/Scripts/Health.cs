@@ -62,12 +62,12 @@ public class Health : MonoBehaviour {
         ChatManager.addMessage(message);
     }
     [RPC]
-    public void spawnRagdoll(Vector3 target, Quaternion rotation, bool zombie, int skin)
+    public void spawnRagdoll(Vector3 position, Quaternion rotation, bool zombie, int skin)
     {
         if (dead)
             return;
-        GameObject ragdoll = (GameObject)Instantiate(Resources.Load("rag_player"), target, rotation);
-        ragdoll.transform.position = target;
+        GameObject ragdoll = (GameObject)Instantiate(Resources.Load("rag_player"), position, rotation);
+        ragdoll.transform.position = position;
         if (photonView.isMine)
         {
             if (!zombie)
