@@ -42,8 +42,8 @@ public class ItemSpawn : MonoBehaviour {
                             }
                             else
                             {
-                                int a = Random.Range(1, 100);
-                                if (a > 90 || spawnWeapons)
+                                int chance = Random.Range(1, 100);
+                                if (chance > 90 || spawnWeapons)
                                 {
                                     ItemDef weapon = ItemDef.getRandomWeapon();
                                     item = PhotonNetwork.Instantiate(weapon.name.Replace(" ", "_") + "_obj", transform.position, Quaternion.identity, 0);
